@@ -118,7 +118,7 @@ namespace ProConOS_eCLR
             this.KAPSYLERING__52 = this.__temp_5;
             if (this.KAPSYLERING__52)
                 ResGlobalVars.KAP_STEG_NR = 2;
-            this.DEBUG_TON_KAPTIMING.PT = ((uint)(6000));
+            this.DEBUG_TON_KAPTIMING.PT = 6000;
             this.DEBUG_TON_KAPTIMING.__Process();
             this.__temp_6 = ResGlobalVars.KAP_STEG_2 && this.bLongCapTurnedFully;
             if (this.__temp_6)
@@ -126,11 +126,11 @@ namespace ProConOS_eCLR
             if (this.__temp_6)
                 ResGlobalVars.KAP_STEG_2 = false;
             this.CappedTurnedFullyPulse.IN = ResGlobalVars.CAP_TURNED_FULLY;
-            this.CappedTurnedFullyPulse.PT = ((uint)(100));
+            this.CappedTurnedFullyPulse.PT = 100;
             this.CappedTurnedFullyPulse.__Process();
             this.bLongCapTurnedFully = this.CappedTurnedFullyPulse.Q;
             this.TURN_BACK.IN = ResGlobalVars.KAP_STEG_3;
-            this.TURN_BACK.PT = ((uint)(500));
+            this.TURN_BACK.PT = 500;
             this.TURN_BACK.__Process();
             this.__temp_7 = this.TURN_BACK.Q;
             if (this.__temp_7)
@@ -161,7 +161,7 @@ namespace ProConOS_eCLR
             if (this.__temp_10)
                 ResGlobalVars.KAP_STEG_STARTAD = false;
             this.TP_Trigg_first_time.IN = (ResGlobalVars.START_AUTO && ResGlobalVars.bCORR001MK_FIRST_CAP_TURN_LONG);
-            this.TP_Trigg_first_time.PT = ((uint)(50));
+            this.TP_Trigg_first_time.PT = 50;
             this.TP_Trigg_first_time.__Process();
             this.CTUD_First_time_long_cap_turn.LOAD = this.TP_Trigg_first_time.Q;
             this.CTUD_First_time_long_cap_turn.CD = ResGlobalVars.KAP_STEG_1;
@@ -169,11 +169,11 @@ namespace ProConOS_eCLR
             this.CTUD_First_time_long_cap_turn.__Process();
             this.TP_Non_persist_CapTime1.IN = this.CTUD_First_time_long_cap_turn.QU;
             this.TP_Non_persist_CapTime2.IN = this.CTUD_First_time_long_cap_turn.QD;
-            this.TP_Non_persist_CapTime1.PT = ((uint)(50));
+            this.TP_Non_persist_CapTime1.PT = 50;
             this.TP_Non_persist_CapTime1.__Process();
             if (this.TP_Non_persist_CapTime1.Q)
-                (*ResGlobalVars.__R).KAP_STEG_2_TIME = ((uint)(6000));
-            this.TP_Non_persist_CapTime2.PT = ((uint)(50));
+                (*ResGlobalVars.__R).KAP_STEG_2_TIME = 6000;
+            this.TP_Non_persist_CapTime2.PT = 50;
             this.TP_Non_persist_CapTime2.__Process();
             if (this.TP_Non_persist_CapTime2.Q)
                 (*ResGlobalVars.__R).KAP_STEG_2_TIME = ResGlobalVars.tShortCappingTime;
