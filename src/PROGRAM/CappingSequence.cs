@@ -30,10 +30,6 @@ namespace ProConOS_eCLR
         public TP TP_Non_persist_CapTime1;
         [System.Iec61131Lib.FUNCTION_BLOCK]
         public TP TP_Non_persist_CapTime2;
-        public bool KAPSYLERING__40;
-        public bool KAPSYLERING__48;
-        public bool KAPSYLERING__52;
-        public bool KAPSYLERING__79;
         public ProgramContext ProgramContext;
         public bool __temp_1;
         public bool __temp_2;
@@ -93,8 +89,7 @@ namespace ProConOS_eCLR
                 ResGlobalVars.KAP_STEG_9 = false;
             if (this.__temp_1)
                 (*ResGlobalVars.__R).KAP_STEG_10 = false;
-            this.KAPSYLERING__40 = this.__temp_1;
-            if (this.KAPSYLERING__40)
+            if (this.__temp_1)
                 ResGlobalVars.KAP_STEG_NR = 0;
             this.__temp_2 = ResGlobalVars.START_AUTO && !ResGlobalVars.SUMMALARM && ResGlobalVars.IB_1 && ResGlobalVars.IP_1 && !(*ResGlobalVars.__R).UPSTART && ResGlobalVars.UTM_STEG_TILL_KAPPING && !ResGlobalVars.UTM_STEG_STARTAD && !ResGlobalVars.KAP_STEG_STARTAD;
             this.__temp_3 = ResGlobalVars.CAP_IS_PREPARED || ResGlobalVars.IC_1;
@@ -103,8 +98,7 @@ namespace ProConOS_eCLR
                 ResGlobalVars.KAP_STEG_STARTAD = true;
             if (this.__temp_4)
                 ResGlobalVars.KAP_STEG_1 = true;
-            this.KAPSYLERING__48 = this.__temp_4;
-            if (this.KAPSYLERING__48)
+            if (this.__temp_4)
                 ResGlobalVars.KAP_STEG_NR = 1;
             this.STEG1_TON.PT = (*ResGlobalVars.__R).KAP_STEG_1_TIME;
             this.STEG1_TON.__Process();
@@ -115,8 +109,7 @@ namespace ProConOS_eCLR
                 ResGlobalVars.KAP_STEG_1 = false;
             if (this.__temp_5)
                 ResGlobalVars.CAP_IS_PREPARED = false;
-            this.KAPSYLERING__52 = this.__temp_5;
-            if (this.KAPSYLERING__52)
+            if (this.__temp_5)
                 ResGlobalVars.KAP_STEG_NR = 2;
             this.DEBUG_TON_KAPTIMING.PT = 6000;
             this.DEBUG_TON_KAPTIMING.__Process();
@@ -142,8 +135,7 @@ namespace ProConOS_eCLR
                 ResGlobalVars.KAP_STEG_5 = true;
             if (this.__temp_8)
                 ResGlobalVars.KAP_STEG_4 = false;
-            this.KAPSYLERING__79 = this.__temp_8;
-            if (this.KAPSYLERING__79)
+            if (this.__temp_8)
                 ResGlobalVars.KAP_STEG_NR = 2;
             this.WAIT_FOR_CAP.IN = ResGlobalVars.KAP_STEG_5;
             this.WAIT_FOR_CAP.PT = (*ResGlobalVars.__R).HMI_WAIT_FOR_CAP;
